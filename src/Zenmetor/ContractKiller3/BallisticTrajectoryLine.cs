@@ -18,9 +18,8 @@ namespace Zenmetor.ContractKiller3
 		protected override void 
 		Init(int stepsCount){
 
-			// The mesh has stepsCount points joined by stepsCount-1 segments. A collision writes
-			// one extra point, so hitting on the last step indexes past _vertices.
-			CreateMesh (stepsCount - 1);
+			// The mesh has a point for each step and one more for a collision on the last step.
+			CreateMesh (stepsCount);
 		}
 
 		protected override void 
@@ -39,8 +38,12 @@ namespace Zenmetor.ContractKiller3
 		protected override void 
 		PostUpdate ()
 		{
-			// Vertices left over from earlier, longer arcs stay in the mesh, because the array is
-			// reused and never cleared.
+			// The points past this arc's last position sit on it, so nothing of an earlier, longer
+			// arc stays in the mesh.
+			for (int i = positions.Count * 2; i < _vertices.Length; ++i)
+			{
+				_vertices [i] = _vertices [i - 2];
+			}
 			_mesh.vertices = _vertices;
 		}
 	
