@@ -19,7 +19,7 @@ public class EndlessModeTests : GameTest, MessageGame.ISubscriber
 		_gameState.PlayerData.Balances[CountableItemType.hc] = 50;
 	}
 
-	public void OnGameMessage(MessageGame.Type type)
+	void MessageGame.ISubscriber.OnGameMessage(MessageGame.Type type)
 	{
 		_messages.Add(type);
 	}
@@ -35,6 +35,7 @@ public class EndlessModeTests : GameTest, MessageGame.ISubscriber
 		_netflow.StartMission("endless", "ticket_endless");
 		Assert.True(Env.flags.Has(EnvFlags.GameplayRunning));
 		Assert.Equal(40, _gameState.PlayerData.Balances[CountableItemType.hc]);
+		Assert.True(Env.helpShift.notificationsPaused);
 
 		Checkpoint(1200, 3);
 		Assert.Equal(0, Time.timeScale);

@@ -9,7 +9,7 @@ public class EnergyTests : GameTest, MessageEnergyRestoreTimeRemaining.ISubscrib
 {
 	private int _secondsRemaining = -1;
 
-	public void OnEnergyRestoreTimeRemaining(int seconds)
+	void MessageEnergyRestoreTimeRemaining.ISubscriber.OnEnergyRestoreTimeRemaining(int seconds)
 	{
 		_secondsRemaining = seconds;
 	}

@@ -15,7 +15,7 @@ public class WeaponTests : GameTest, MessageWeaponUpgradeBought.ISubscriber
 		_rifle = new PlayerWeaponDescriptor("weapon_rifle", upgrades);
 	}
 
-	public void OnWeaponUpgradeBought(PlayerWeaponRef weapon, WeaponUpgradeRef upgrade)
+	void MessageWeaponUpgradeBought.ISubscriber.OnWeaponUpgradeBought(PlayerWeaponRef weapon, WeaponUpgradeRef upgrade)
 	{
 		_bought.Add(upgrade);
 	}

@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -29,7 +28,6 @@ namespace UnityEngine
 		{
 			Time.unscaledDeltaTime = deltaTime;
 			Time.deltaTime = deltaTime * Time.timeScale;
-			Time.time += Time.deltaTime;
 			Behaviour[] behaviours = Object.FindObjectsOfType<Behaviour>();
 			foreach (string message in new[] { "Start", "FixedUpdate", "Update" })
 			{
@@ -57,14 +55,12 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 		public static float deltaTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
-		public static float time { get; internal set; }
 	}
 
 	public enum KeyCode
 	{
 		None,
-		Space,
-		T
+		Space
 	}
 
 	public static class Input
@@ -90,7 +86,6 @@ namespace UnityEngine
 		private static readonly Dictionary<string, int> _ints = new Dictionary<string, int>();
 
 		public static void SetInt(string key, int value) { _ints[key] = value; }
-		public static int GetInt(string key) { int value; return _ints.TryGetValue(key, out value) ? value : 0; }
 	}
 
 	public static class Debug
@@ -113,7 +108,7 @@ namespace UnityEngine
 			if (Host.prefabs.TryGetValue(path, out prefab))
 				return prefab;
 			string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
-			return File.Exists(file) ? new TextAsset { name = path, text = File.ReadAllText(file) } : null;
+			return File.Exists(file) ? new TextAsset { text = File.ReadAllText(file) } : null;
 		}
 	}
 }

@@ -29,9 +29,9 @@ namespace UnityEngine
 			}
 		}
 
-		public static T[] FindObjectsOfType<T>() where T : Object
+		public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object
 		{
-			return GameObject.live.Where(g => g.activeSelf).SelectMany(g => g.components.Cast<Object>().Prepend(g)).OfType<T>().ToArray();
+			return GameObject.live.Where(g => includeInactive || g.activeSelf).SelectMany(g => g.components.Cast<Object>().Prepend(g)).OfType<T>().ToArray();
 		}
 
 		public static T FindObjectOfType<T>() where T : Object

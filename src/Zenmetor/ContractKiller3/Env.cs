@@ -76,7 +76,7 @@ namespace Zenmetor.ContractKiller3
 			foreach (Service service in _services)
 				service.ShutDown();
 			_services.Clear();
-			foreach (GameObject go in FindObjectsOfType<GameObject>())
+			foreach (GameObject go in FindObjectsOfType<GameObject>(true))
 				Destroy(go);
 			Time.timeScale = 1;
 			new GameObject("Env").AddComponent<Env>();
