@@ -43,8 +43,11 @@ namespace Zenmetor.ContractKiller3
 		/// </summary>
 		public bool IsItemAvailable(PlayerWeaponRef weapon)
 		{
-			return Env.play.reference.GetAll<StoreItemRef>().Exists(s => s.item_id == weapon.id && !Env.play.IsHiddenInStore(s)
-				&& Env.play.GetItemCategory(s) != null && Env.play.GetItemCategory(s).in_store);
+			return Env.play.reference.GetAll<StoreItemRef>().Exists(s =>
+			{
+				CategoryRef category = Env.play.GetItemCategory(s);
+				return s.item_id == weapon.id && !Env.play.IsHiddenInStore(s) && category != null && category.in_store;
+			});
 		}
 	}
 
