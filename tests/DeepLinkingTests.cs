@@ -35,7 +35,7 @@ public class DeepLinkingTests : GameTest
 		Assert.Equal("pvp", screen);
 		Assert.Null(select);
 
-		Dictionary<string, string> parameters = DeepLinking.GetRequestParametersFromULR("app://open?screen=a&flag&screen=b");
+		Dictionary<string, string> parameters = DeepLinking.GetRequestParametersFromURL("app://open?screen=a&flag&screen=b");
 		Assert.Equal("b", Assert.Single(parameters).Value);
 	}
 

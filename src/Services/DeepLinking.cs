@@ -392,7 +392,7 @@ namespace Services
         {
             bool parseOK = true;
 
-            Dictionary<string, string> requestParameters = GetRequestParametersFromULR(url);
+            Dictionary<string, string> requestParameters = GetRequestParametersFromURL(url);
             // The &= runs both lookups, so select is assigned even if screen is missing; the
             // result is true only when both keys are present.
             parseOK &= requestParameters.TryGetValue(SCREEN_KEY, out screen);
@@ -401,7 +401,7 @@ namespace Services
             return parseOK;
         }
 
-        public static Dictionary<string, string> GetRequestParametersFromULR(string url)
+        public static Dictionary<string, string> GetRequestParametersFromURL(string url)
         {
             Dictionary<string, string> requestParameters = new Dictionary<string, string>();
 

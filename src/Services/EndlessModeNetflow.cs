@@ -137,7 +137,7 @@ namespace Services
 					})).Start ();
 			};
 
-			ShowReslutDialog(nextTapped, false, highScore);
+			ShowResultDialog(nextTapped, false, highScore);
 		}
 
 		/// <summary>
@@ -179,13 +179,13 @@ namespace Services
 						DialogWait.HideModal();
 					};
 
-					ShowReslutDialog(nextTapped, true, highScore);
+					ShowResultDialog(nextTapped, true, highScore);
 					Env.gameAnalytics.PROG__ENDL_SYNC(Env.play.rules.gameState.endlessModeFloorFromLastCheckpoint);
 				}
 			});
 		}
 
-		private void ShowReslutDialog(System.Action onNextTapped, bool isCheckpoint, bool highScore)
+		private void ShowResultDialog(System.Action onNextTapped, bool isCheckpoint, bool highScore)
 		{
 			ResultCheckpointDialog.Create(onNextTapped, isCheckpoint, highScore);
 			
