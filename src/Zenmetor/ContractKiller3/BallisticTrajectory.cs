@@ -82,7 +82,7 @@ namespace Zenmetor.ContractKiller3
 				// Raycasts along the chord since the last vertex. On a hit, the arc is cut at the
 				// hit point, which becomes the final vertex.
 				if (Physics.Raycast(positions[vertexCount - 1], (position - positions[vertexCount - 1]).normalized, out hit,
-				                    (position - positions[vertexCount - 1]).magnitude, (int)collisionLayers))
+				                    (position - positions[vertexCount - 1]).magnitude, collisionLayers))
 				{
 					position = positions[vertexCount - 1] + (position - positions[vertexCount - 1]).normalized * hit.distance;
 					SetPosition(vertexCount, position);

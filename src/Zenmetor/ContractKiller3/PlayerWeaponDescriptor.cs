@@ -39,7 +39,7 @@ namespace Zenmetor.ContractKiller3
 		public IUpgradableRef
 		Ref {
 			get {
-				return _ref as IUpgradableRef;
+				return _ref;
 			}
 		}
 

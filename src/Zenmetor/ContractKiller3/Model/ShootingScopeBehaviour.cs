@@ -29,7 +29,7 @@ public class ShootingScopeBehaviour : MonoBehaviour
 	{
 		_fireType = fireType;
 		_shotInteval = Utils.GetShotInterval (fireRate);
-		_lengthPreShoot = lengthPreShot == 0 ? 0 : lengthPreShot;
+		_lengthPreShoot = lengthPreShot;
 	}
 
 	public void
